@@ -241,8 +241,6 @@ public class AlertParent : MonoBehaviour {
 	public void RestoreFailed() {
 		CloseAll();
 		StartCoroutine(AlertClosed(0));
-		// The message text is looked up but ShowIAPError only shows the error object, so the text
-		// is not displayed.
 		ShowIAPError(I2.Loc.LocalizationManager.GetTermTranslation("RestorePurchasesFailed", false));
 	}
 	
@@ -291,6 +289,7 @@ public class AlertParent : MonoBehaviour {
 	
 	public void ShowIAPError(string error) {
 		iapError.SetActive(true);
+		((UILabel)iapError.GetComponent(typeof(UILabel))).text = error;
 	}
 	
 	//calls OnAlertClose on all the menu types

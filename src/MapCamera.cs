@@ -333,6 +333,9 @@ public class MapCamera : MonoBehaviour
 				
 				// Spline with lineSmoothnessMultiplier segments per control point, e.g. 10 points
 				// with a multiplier of 5 give 50 segments and 51 vertices.
+				// The previous path is destroyed first, as the arrow is.
+				if(pathLine != null) VectorLine.Destroy(ref pathLine);
+
 				pathLine = new VectorLine("PathLine", new Vector2[points.Length*lineSmoothnessMultiplier + 1], pathLineMaterial, centerX*0.006f, LineType.Continuous);
 				pathLine.MakeSpline(points, points.Length*lineSmoothnessMultiplier);
 				pathLine.Draw();
@@ -372,8 +375,7 @@ public class MapCamera : MonoBehaviour
 	{
 		RenderSettings.fog = fog;
 
-		// Both lines are destroyed here; LateUpdate does not destroy pathLine before making a new
-		// one.
+		// Both lines are destroyed here, as LateUpdate does before it makes a new one.
 		VectorLine.Destroy(ref arrowLine);
 		VectorLine.Destroy(ref pathLine);
 		
