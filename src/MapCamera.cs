@@ -331,11 +331,11 @@ public class MapCamera : MonoBehaviour
 				//Add the plane offset to the end of the line
 				points[points.Length-1] = new Vector2(Screen.width*(scrPos1.x), Screen.height*(scrPos1.y));
 				
-				// Spline with lineSmoothnessMultiplier segments per control point, e.g. 10 points
-				// with a multiplier of 5 give 50 segments and 51 vertices.
 				// The previous path is destroyed first, as the arrow is.
 				if(pathLine != null) VectorLine.Destroy(ref pathLine);
 
+				// Spline with lineSmoothnessMultiplier segments per control point, e.g. 10 points
+				// with a multiplier of 5 give 50 segments and 51 vertices.
 				pathLine = new VectorLine("PathLine", new Vector2[points.Length*lineSmoothnessMultiplier + 1], pathLineMaterial, centerX*0.006f, LineType.Continuous);
 				pathLine.MakeSpline(points, points.Length*lineSmoothnessMultiplier);
 				pathLine.Draw();
