@@ -41,6 +41,7 @@ namespace UnityEngine
 					b.destroyed = true;
 				}
 				GameObject.all.Remove(go);
+				go.transform.parent = null;
 			}
 			o.destroyed = true;
 		}
