@@ -6,7 +6,6 @@
 // much game time. After each line it runs a frame.
 // Its command line may set bundleUrl=URL, adUrl=URL and passwordUrl=URL.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -74,9 +73,8 @@ public static class Program
 			if(method != null)
 			{
 				ParameterInfo[] parameters = method.GetParameters();
-				object[] arguments = parameters.Length == 0 ? null : new[] { Parse(value, parameters[0].ParameterType) };
-				IEnumerator routine = method.Invoke(c, arguments) as IEnumerator;
-				if(routine != null) ((MonoBehaviour) c).StartCoroutine(routine);
+				go.SendMessage(member, parameters.Length == 0 ? null : Parse(value, parameters[0].ParameterType));
+				return;
 			}
 			else if(field != null) field.SetValue(c, Parse(value, field.FieldType));
 			else if(property != null) property.SetValue(c, Parse(value, property.PropertyType));
