@@ -16,6 +16,7 @@ public class MapCamera : MonoBehaviour
 	bool fog;
 	float fogDensity;
 	bool lineComputed;
+	UILabel raisedLabel;
 	public float shadowOffset = 0.006f;
 	public int yAngleOffset = -90;
 	public Camera guiCam;
@@ -197,6 +198,10 @@ public class MapCamera : MonoBehaviour
 
 			}
 
+			// The label raised by the last pass drops back first, so only the destination stays raised.
+			if(raisedLabel != null) raisedLabel.depth = raisedLabel.depth - 1;
+			raisedLabel = null;
+
 			for(i=0;i<airportTransforms.Length;i++)
 			{
 				GameObject go = GameObject.Find("AirportLabel" + (i+1));
@@ -225,6 +230,7 @@ public class MapCamera : MonoBehaviour
 					offset = labelOffset;
 
 					airportLabels[i].depth = airportLabels[i].depth + 1;
+					raisedLabel = airportLabels[i];
 				}
 
 				//old map
