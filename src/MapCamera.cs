@@ -256,18 +256,17 @@ public class MapCamera : MonoBehaviour
 			//ARROW
 
 			Vector3 scrPos1 = thisCam.WorldToViewportPoint(settings.target.position);
-			Vector3 scrPos2 = thisCam.WorldToViewportPoint(takeoffAirport.position);
-			Vector3 scrPos3 = thisCam.WorldToViewportPoint(destinationAirport.position);
+			Vector3 scrPos2 = thisCam.WorldToViewportPoint(destinationAirport.position);
 			if(!hideArrow)
 			{
 
 				float centerX = Screen.width/2.0f;
 			
-				//Arrow line (NEW)
+				//Arrow line
 				Vector2[] points = new Vector2[]
 				{
 					new Vector2(Screen.width*(scrPos1.x), Screen.height*(scrPos1.y)),
-					new Vector2(Screen.width*(scrPos3.x), Screen.height*(scrPos3.y))
+					new Vector2(Screen.width*(scrPos2.x), Screen.height*(scrPos2.y))
 				};
 			
 				// Any previous arrow is destroyed first so a recompute leaves no stale line.
@@ -278,18 +277,16 @@ public class MapCamera : MonoBehaviour
 				// The point list is rebuilt from fractions of the plane-to-destination line: the
 				// shaft ends at 88% and the head runs from 90% to 98%.
 				Vector2 p0 = arrowLine.GetPoint01(0f);
-				Vector2 p1 = p0;
-				Vector2 p2 = arrowLine.GetPoint01(0.88f);
-				Vector2 p3 = arrowLine.GetPoint01(0.9f);
-				Vector2 p4 = arrowLine.GetPoint01(0.98f);
+				Vector2 p1 = arrowLine.GetPoint01(0.88f);
+				Vector2 p2 = arrowLine.GetPoint01(0.9f);
+				Vector2 p3 = arrowLine.GetPoint01(0.98f);
 				arrowLine.points2.Clear();
+				arrowLine.points2.Add(p0);
 				arrowLine.points2.Add(p1);
 				arrowLine.points2.Add(p2);
 				arrowLine.points2.Add(p3);
-				arrowLine.points2.Add(p4);
 				arrowLine.Resize(); // This resizes the default width list to match the number of points/segments
 				
-				//Added: (NEW)
 				float[] widths = { arrowLine.lineWidth, arrowLine.lineWidth*0.25f, 1 };
 				arrowLine.smoothWidth = true;
 
