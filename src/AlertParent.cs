@@ -60,12 +60,10 @@ public class AlertParent : MonoBehaviour {
 		if(Locks.os == OS.iOS) 
 			Application.OpenURL ("itms-apps://itunes.apple.com/app/airplane!/idYOUR_APP_ID?ls=1&mt=8"); 
 		else if (Locks.store == Store.GooglePlay) {
-			string link = "https://play.google.com/store/apps/details?id=YOUR_PACKAGE_ID";
-			Application.OpenURL(link);
+			Application.OpenURL("https://play.google.com/store/apps/details?id=YOUR_PACKAGE_ID");
 		}
 		else if (Locks.store == Store.Amazon) {
-			string link = "http://www.amazon.com/gp/mas/dl/android?p=YOUR_PACKAGE_ID";
-			Application.OpenURL(link);
+			Application.OpenURL("http://www.amazon.com/gp/mas/dl/android?p=YOUR_PACKAGE_ID");
 		}
 	}
 	
@@ -344,8 +342,8 @@ public class AlertParent : MonoBehaviour {
 	/// Every entry in alerts must be set; a null entry throws and leaves later alerts open.
 	/// </summary>
 	public void CloseAll() {
-		foreach(GameObject ua in alerts)
-			ua.SetActive(false);
+		foreach(GameObject alert in alerts)
+			alert.SetActive(false);
 	}
 	
 	public void AdShownEnvironment() {
