@@ -80,9 +80,7 @@ public class MapCamera : MonoBehaviour
 		}
 
 		Vector3 origPos = transform.position;
-		transform.position = new Vector3(cameraSettings.x, transform.position.y, transform.position.z );
-		transform.position = new Vector3(transform.position.x, cameraSettings.y, transform.position.z );
-		transform.position = new Vector3(transform.position.x, transform.position.y, cameraSettings.z );
+		transform.position = new Vector3(cameraSettings.x, cameraSettings.y, cameraSettings.z);
 
 		if(origPos != transform.position) lineComputed = false;
 
